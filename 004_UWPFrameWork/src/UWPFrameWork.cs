@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Windows.Networking.Connectivity;
 using Windows.Networking.Sockets;
 using Windows.Storage;
-using Windows.System.Profile;
 
 namespace UWPFrameWork
 {
