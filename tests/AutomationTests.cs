@@ -71,6 +71,14 @@ namespace Tests
 
             Assert.True(await found.DeleteAsync("A"));
             Assert.Equal(new[] { "B" }, (await found.ReadZoomAsync()).Rows.Cast<DataRow>().Select(r => r["id"].ToString()));
+
+            // A recipe saved twice is deleted twice over; the table, left empty, still takes new recipes.
+            Assert.True(await found.InsertAsync());
+            Assert.True(await found.DeleteAsync("B"));
+            Assert.Empty((await found.ReadZoomAsync()).Rows);
+            recipe.Fields = new Automation.ItemSPrFlModel { id = "C" };
+            Assert.True(await recipe.InsertAsync());
+            Assert.Equal(new[] { "C" }, (await found.ReadZoomAsync()).Rows.Cast<DataRow>().Select(r => r["id"].ToString()));
         }
     }
 }

@@ -1,6 +1,7 @@
 using MCP;
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Windows.Devices.Spi;
 using Xunit;
 
@@ -19,27 +20,27 @@ namespace Tests
         }
 
         [Fact]
-        public void MCP3008ReadsTheChannelGivenAndTheChannelSet()
+        public async Task MCP3008ReadsTheChannelGivenAndTheChannelSet()
         {
             MCP3008 mcp = new MCP3008();
-            mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
+            await mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
             Assert.Equal(512, mcp.ReturnResult());
             mcp.SetChannel(6);
             Assert.Equal(768, mcp.ReturnResult());
         }
 
         [Fact]
-        public void MCP3208ReadsTheChannelGivenAndTheChannelSet()
+        public async Task MCP3208ReadsTheChannelGivenAndTheChannelSet()
         {
             MCP3208 mcp = new MCP3208();
-            mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
+            await mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
             Assert.Equal(2048, mcp.ReturnResult());
             mcp.SetChannel(6);
             Assert.Equal(3072, mcp.ReturnResult());
         }
 
         [Fact]
-        public void ChipsNotFoundSayIt()
+        public async Task ChipsNotFoundSayIt()
         {
             Environment.SetEnvironmentVariable("SPI0_INPUTS", null);
             TextWriter console = Console.Out;
@@ -48,10 +49,10 @@ namespace Tests
             try
             {
                 MCP3008 mcp3008 = new MCP3008();
-                mcp3008.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
+                await mcp3008.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
                 mcp3008.SetChannel(0);
                 MCP3208 mcp3208 = new MCP3208();
-                mcp3208.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
+                await mcp3208.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
                 mcp3208.SetChannel(0);
 
                 Assert.Equal("MCP3008 Not Found" + Environment.NewLine + "MCP3208 Not Found" + Environment.NewLine, shown.ToString());
@@ -61,6 +62,14 @@ namespace Tests
             {
                 Console.SetOut(console);
             }
+        }
+
+        [Fact]
+        public async Task ChipsThatCannotBeOpenedFailTheirInit()
+        {
+            Environment.SetEnvironmentVariable("SPI0_INPUTS", "half");
+            await Assert.ThrowsAsync<FormatException>(() => new MCP3008().InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0));
+            await Assert.ThrowsAsync<FormatException>(() => new MCP3208().InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0));
         }
     }
 }

@@ -50,8 +50,17 @@ namespace Tests
         [Fact]
         public async Task TextWrittenToAFileIsReadBack()
         {
-            this._uwp.WriteTextToFileAsync("note.txt", "ZalsaTra;1");
+            await this._uwp.WriteTextToFileAsync("note.txt", "ZalsaTra;1");
             Assert.Equal("ZalsaTra;1", await this._uwp.ReadTextToFileAsync("note.txt"));
+            await Assert.ThrowsAnyAsync<IOException>(() => this._uwp.WriteTextToFileAsync(Path.Combine("no folder", "note.txt"), "ZalsaTra;1"));
+        }
+
+        [Fact]
+        public void LocalIpIsOneOfTheDefaultAdaptersAddresses()
+        {
+            // The adapter has an IPv4 and IPv6 addresses; a machine without a default route has none.
+            string ip = this._uwp.GetLocalIp();
+            Assert.True(ip == null || IPAddress.TryParse(ip, out _));
         }
 
         [Fact]

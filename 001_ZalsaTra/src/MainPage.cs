@@ -4,6 +4,7 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using Windows.Devices.Spi;
 using Windows.System.Threading;
 using Windows.UI.Core;
@@ -41,17 +42,27 @@ namespace ZalsaTra
             Automation.ItemSettingsModel fields = settings.Fields;
 
             Func<int, int> readChannel;
+            Task initialized;
             if (fields.Chip == 1)
             {
                 MCP3208 mcp = new MCP3208();
-                mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
+                initialized = mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
                 readChannel = (i) => { mcp.SetChannel(i); return mcp.ReturnResult(); };
             }
             else
             {
                 MCP3008 mcp = new MCP3008();
-                mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
+                initialized = mcp.InitializeMCP(SerialComunication.SINGLE_ENDED, Channel.CH0, SpiComunication.SPI0, SpiMode.Mode0);
                 readChannel = (i) => { mcp.SetChannel(i); return mcp.ReturnResult(); };
+            }
+            try
+            {
+                await initialized;
+            }
+            catch (Exception ex)
+            {
+                this._textBlock.Text = title + Environment.NewLine + ex.Message;
+                return;
             }
 
             bhtaFramework framework = new bhtaFramework();

@@ -653,7 +653,7 @@ namespace BO
                     DataTable dt = new DataTable() ;
                     dt = await ReadZoomAsync() ;
                     
-                    for (int i =0; i<dt.Rows.Count; i++)
+                    for (int i = dt.Rows.Count - 1; i >= 0; i--)
                     {
                         if (dt.Rows[i]["id"].ToString().Equals(idToDelete))
                         {
@@ -661,7 +661,7 @@ namespace BO
                             StorageFolder localFolder = ApplicationData.Current.LocalFolder;
                             StorageFile s_file =
                                 await localFolder.GetFileAsync(ConnectionString);
-                            dt.WriteXml(s_file.Path) ;
+                            dt.WriteXml(s_file.Path, XmlWriteMode.WriteSchema) ;
                             localFolder = null ;
                             s_file = null ;
                         }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Windows.UI.Popups;
 using Windows.Devices.Enumeration;
 using Windows.Devices.Spi;
@@ -43,7 +44,7 @@ namespace MCP
 
         public SpiDevice _device { get; set; }
       
-        public async void InitializeMCP(SerialComunication serialcomunication, Channel channel, SpiComunication spicomunication, SpiMode mode)
+        public async Task InitializeMCP(SerialComunication serialcomunication, Channel channel, SpiComunication spicomunication, SpiMode mode)
         {
             try
             {
@@ -160,7 +161,7 @@ namespace MCP
 
         public SpiDevice _device { get; set; }  
 
-         public async void InitializeMCP(SerialComunication serialcomunication, Channel channel, SpiComunication spicomunication, SpiMode mode)
+         public async Task InitializeMCP(SerialComunication serialcomunication, Channel channel, SpiComunication spicomunication, SpiMode mode)
         {
             try
             {

@@ -21,7 +21,7 @@ namespace UWPFrameWork
             var icp = NetworkInformation.GetInternetConnectionProfile();
 
             if (icp?.NetworkAdapter == null) return null;
-            var hostname = NetworkInformation.GetHostNames().SingleOrDefault(hn => hn.IPInformation?.NetworkAdapter != null && hn.IPInformation.NetworkAdapter.NetworkAdapterId == icp.NetworkAdapter.NetworkAdapterId);
+            var hostname = NetworkInformation.GetHostNames().FirstOrDefault(hn => hn.IPInformation?.NetworkAdapter != null && hn.IPInformation.NetworkAdapter.NetworkAdapterId == icp.NetworkAdapter.NetworkAdapterId);
 
             return hostname?.CanonicalName;
         }
@@ -74,7 +74,7 @@ namespace UWPFrameWork
         /// </summary>
         /// <param name="filename">The filename.</param>
         /// <param name="mystring">The mystring.</param>
-        public async void WriteTextToFileAsync(string filename, string mystring)
+        public async Task WriteTextToFileAsync(string filename, string mystring)
         {
             StorageFolder storageFolder = ApplicationData.Current.LocalFolder;
             StorageFile sampleFile = await storageFolder.CreateFileAsync(filename, CreationCollisionOption.ReplaceExisting);

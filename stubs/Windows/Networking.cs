@@ -60,10 +60,7 @@ namespace Windows.Networking.Connectivity
             foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
             {
                 foreach (UnicastIPAddressInformation address in adapter.GetIPProperties().UnicastAddresses)
-                {
-                    if (address.Address.AddressFamily == AddressFamily.InterNetwork)
-                        hostNames.Add(new HostName(address.Address.ToString(), new IPInformation(new NetworkAdapter(adapter))));
-                }
+                    hostNames.Add(new HostName(address.Address.ToString(), new IPInformation(new NetworkAdapter(adapter))));
             }
             return hostNames;
         }
