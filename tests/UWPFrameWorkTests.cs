@@ -56,9 +56,9 @@ namespace Tests
         }
 
         [Fact]
-        public void LocalIpIsOneOfTheDefaultAdaptersAddresses()
+        public void LocalIpIsAnAddressWhenTheAdapterHasSeveral()
         {
-            // The adapter has an IPv4 and IPv6 addresses; a machine without a default route has none.
+            // The default adapter here has an IPv4 and two IPv6 addresses; a machine without a default route has no local IP.
             string ip = this._uwp.GetLocalIp();
             Assert.True(ip == null || IPAddress.TryParse(ip, out _));
         }
