@@ -403,34 +403,25 @@ namespace BO
                     Windows.Storage.StorageFolder storageFolder =
                             Windows.Storage.ApplicationData.Current.LocalFolder;
                     Windows.Storage.StorageFile storageFile = null ;
-                    object o = null ;
 
                     try
                     {
                         storageFile = await storageFolder.GetFileAsync(ConnectionString);
                     }
-                    catch (Exception ey)
+                    catch
                     {
-                        o = ey ;
                         storageFile = await storageFolder.CreateFileAsync(ConnectionString, Windows.Storage.CreationCollisionOption.ReplaceExisting);
                     }
-                    o = null ;
 
                     XmlSerializer x = new XmlSerializer(typeof(ItemDefaultModel)) ;
                     StringWriter writer = new StringWriter();
                     x.Serialize(writer, _fields) ;
                     File.WriteAllText(storageFile.Path, writer.ToString());
 
-                    storageFile = null ;
-                    storageFolder = null ;
-                    x = null ;
-                    writer = null ;
-                    
                     return true;
                 }
-                catch (Exception e)
+                catch
                 {
-                    string strer = e.Message ;
                     return false;
                 }
             }
@@ -444,14 +435,10 @@ namespace BO
                     if (strReaded.Length > 0)
                     {
                         XmlSerializer oSerializer = new XmlSerializer(typeof(ItemDefaultModel));
-                        StringReader sr = new StringReader(strReaded);
-                        using (sr)
+                        using (StringReader sr = new StringReader(strReaded))
                         {
                             _fields = (ItemDefaultModel)oSerializer.Deserialize(sr);
-                            sr.Close() ;
                         }
-                        sr = null ;
-                        uwp = null ;
                         return true;
                     }
                     else
@@ -565,8 +552,7 @@ namespace BO
             public async Task<DataTable> ReadZoomAsync()
             {
                 SPrFl_e vendor_db = new SPrFl_e() ;
-                DataTable dtb = await vendor_db.ReadZoomAsync() ;
-                return dtb ;
+                return await vendor_db.ReadZoomAsync() ;
             }
         }
         private class SPrFl_e
@@ -650,8 +636,7 @@ namespace BO
             {
                 try
                 {
-                    DataTable dt = new DataTable() ;
-                    dt = await ReadZoomAsync() ;
+                    DataTable dt = await ReadZoomAsync() ;
                     
                     for (int i = dt.Rows.Count - 1; i >= 0; i--)
                     {
@@ -662,8 +647,6 @@ namespace BO
                             StorageFile s_file =
                                 await localFolder.GetFileAsync(ConnectionString);
                             dt.WriteXml(s_file.Path, XmlWriteMode.WriteSchema) ;
-                            localFolder = null ;
-                            s_file = null ;
                         }
                     }
                     return true;
@@ -684,8 +667,7 @@ namespace BO
                     _fields.limit3 = "0" ;
                     _fields.limit4 = "0" ;
                     
-                    DataTable dt = new DataTable() ;
-                    dt = await ReadZoomAsync() ;
+                    DataTable dt = await ReadZoomAsync() ;
 
                     for (int i=0; i<dt.Rows.Count; i++)
                     {

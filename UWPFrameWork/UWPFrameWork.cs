@@ -55,8 +55,7 @@ namespace UWPFrameWork
                     {
                         using (StreamReader reader = new StreamReader(streamIn))
                         {
-                            string mResult = await reader.ReadLineAsync();
-                            result = mResult;
+                            result = await reader.ReadLineAsync();
                         }
                     }
                 }
