@@ -93,9 +93,9 @@ namespace BO
 
             public async Task<bool> Save()
             {
-                Settings_e vendor_db = new Settings_e() ;
-                vendor_db.Fields =  this._fields ;
-                bool success = await vendor_db.Save() ;
+                Settings_e file_db = new Settings_e() ;
+                file_db.Fields =  this._fields ;
+                bool success = await file_db.Save() ;
                 if ( success )
                     return true ;
                 else
@@ -105,11 +105,11 @@ namespace BO
             
             public async Task<bool> ReadAsync()
             {
-                Settings_e vendor_db = new Settings_e() ;
-                bool success = await vendor_db.ReadAsync() ;
+                Settings_e file_db = new Settings_e() ;
+                bool success = await file_db.ReadAsync() ;
                 if ( success )
                 {
-                    _fields = vendor_db.Fields ;
+                    _fields = file_db.Fields ;
 
                     return true ;
                 }
@@ -359,9 +359,9 @@ namespace BO
 
             public async Task<bool> Save()
             {
-                Default_e vendor_db = new Default_e() ;
-                vendor_db.Fields =  this._fields ;
-                bool success = await vendor_db.Save() ;
+                Default_e file_db = new Default_e() ;
+                file_db.Fields =  this._fields ;
+                bool success = await file_db.Save() ;
                 if ( success )
                     return true ;
                 else
@@ -371,11 +371,11 @@ namespace BO
             
             public async Task<bool> ReadAsync()
             {
-                Default_e vendor_db = new Default_e() ;
-                bool success = await vendor_db.ReadAsync() ;
+                Default_e file_db = new Default_e() ;
+                bool success = await file_db.ReadAsync() ;
                 if ( success )
                 {
-                    _fields = vendor_db.Fields ;
+                    _fields = file_db.Fields ;
 
                     return true ;
                 }
@@ -504,9 +504,9 @@ namespace BO
 
             public async Task<bool> CreateAsync()
             {
-                SPrFl_e vendor_db = new SPrFl_e() ;
-                vendor_db.Fields =  this._fields ;
-                bool success = await vendor_db.CreateAsync() ;
+                SPrFl_e file_db = new SPrFl_e() ;
+                file_db.Fields =  this._fields ;
+                bool success = await file_db.CreateAsync() ;
                 if ( success )
                     return true ;
                 else
@@ -515,9 +515,9 @@ namespace BO
 
             public async Task<bool> InsertAsync()
             {
-                SPrFl_e vendor_db = new SPrFl_e() ;
-                vendor_db.Fields =  this._fields ;
-                bool success = await vendor_db.InsertAsync() ;
+                SPrFl_e file_db = new SPrFl_e() ;
+                file_db.Fields =  this._fields ;
+                bool success = await file_db.InsertAsync() ;
                 if ( success )
                     return true ;
                 else
@@ -526,9 +526,9 @@ namespace BO
 
             public async Task<bool> DeleteAsync(string idToDelete)
             {
-                SPrFl_e vendor_db = new SPrFl_e() ;
-                vendor_db.Fields =  this._fields;
-                bool success = await vendor_db.DeleteAsync(idToDelete) ;
+                SPrFl_e file_db = new SPrFl_e() ;
+                file_db.Fields =  this._fields;
+                bool success = await file_db.DeleteAsync(idToDelete) ;
                 if ( success )
                     return true ;
                 else
@@ -537,11 +537,11 @@ namespace BO
             
             public async Task<bool> ReadAsync(string description)
             {
-                SPrFl_e vendor_db = new SPrFl_e() ;
-                bool success = await vendor_db.ReadAsync(description) ;
+                SPrFl_e file_db = new SPrFl_e() ;
+                bool success = await file_db.ReadAsync(description) ;
                 if ( success )
                 {
-                    _fields = vendor_db.Fields ;
+                    _fields = file_db.Fields ;
 
                     return true ;
                 }
@@ -551,8 +551,8 @@ namespace BO
             
             public async Task<DataTable> ReadZoomAsync()
             {
-                SPrFl_e vendor_db = new SPrFl_e() ;
-                return await vendor_db.ReadZoomAsync() ;
+                SPrFl_e file_db = new SPrFl_e() ;
+                return await file_db.ReadZoomAsync() ;
             }
         }
         private class SPrFl_e
