@@ -120,7 +120,7 @@ namespace BO
         private class Settings_e
         {
             private ItemSettingsModel _fields ;
-            private string ConnectionString = "ZalsaTra_setup.txt"  ;
+            private string FileName = "ZalsaTra_setup.txt"  ;
             public Settings_e()
             {
                 Fields = new ItemSettingsModel() ;
@@ -137,7 +137,7 @@ namespace BO
                     Windows.Storage.StorageFolder storageFolder =
                             Windows.Storage.ApplicationData.Current.LocalFolder;
                     Windows.Storage.StorageFile storageFile =
-                            await storageFolder.CreateFileAsync(ConnectionString, Windows.Storage.CreationCollisionOption.ReplaceExisting);
+                            await storageFolder.CreateFileAsync(FileName, Windows.Storage.CreationCollisionOption.ReplaceExisting);
 
                     string strTosave = _fields.IP + ";" +
                         _fields.Port + ";" +
@@ -165,7 +165,7 @@ namespace BO
                 try
                 {
                     UWPFrameWork.UWPFrameWork uwp =  new  UWPFrameWork.UWPFrameWork() ;
-                    string strReaded = await uwp.ReadTextToFileAsync(ConnectionString);
+                    string strReaded = await uwp.ReadTextToFileAsync(FileName);
                     if (strReaded.Length > 0)
                     {
                         _fields.IP = strReaded.Substring(0, strReaded.IndexOf(";"));
@@ -386,7 +386,7 @@ namespace BO
         private class Default_e
         {
             private ItemDefaultModel _fields ;
-            private string ConnectionString = "ZalsaTra_default.txt"  ;
+            private string FileName = "ZalsaTra_default.txt"  ;
             public Default_e()
             {
                 Fields = new ItemDefaultModel() ;
@@ -406,11 +406,11 @@ namespace BO
 
                     try
                     {
-                        storageFile = await storageFolder.GetFileAsync(ConnectionString);
+                        storageFile = await storageFolder.GetFileAsync(FileName);
                     }
                     catch
                     {
-                        storageFile = await storageFolder.CreateFileAsync(ConnectionString, Windows.Storage.CreationCollisionOption.ReplaceExisting);
+                        storageFile = await storageFolder.CreateFileAsync(FileName, Windows.Storage.CreationCollisionOption.ReplaceExisting);
                     }
 
                     XmlSerializer x = new XmlSerializer(typeof(ItemDefaultModel)) ;
@@ -431,7 +431,7 @@ namespace BO
                 try
                 {
                     UWPFrameWork.UWPFrameWork uwp =  new  UWPFrameWork.UWPFrameWork() ;
-                    string strReaded = await uwp.ReadTextToFileAsync(ConnectionString) ;
+                    string strReaded = await uwp.ReadTextToFileAsync(FileName) ;
                     if (strReaded.Length > 0)
                     {
                         XmlSerializer oSerializer = new XmlSerializer(typeof(ItemDefaultModel));
@@ -558,7 +558,7 @@ namespace BO
         private class SPrFl_e
         {
             private ItemSPrFlModel _fields ;
-            private string ConnectionString = "ZalsaTra_recipes.txt"  ;
+            private string FileName = "ZalsaTra_recipes.txt"  ;
             public SPrFl_e()
             {
                 Fields = new ItemSPrFlModel() ;
@@ -574,7 +574,7 @@ namespace BO
                 {
                     StorageFolder localFolder = ApplicationData.Current.LocalFolder;
                     StorageFile s_file =
-                        await localFolder.CreateFileAsync(ConnectionString, Windows.Storage.CreationCollisionOption.ReplaceExisting);
+                        await localFolder.CreateFileAsync(FileName, Windows.Storage.CreationCollisionOption.ReplaceExisting);
 
                     DataSet ds = new DataSet() ;
                     
@@ -610,7 +610,7 @@ namespace BO
                 {
                     StorageFolder localFolder = ApplicationData.Current.LocalFolder;
                     StorageFile s_file = 
-                        await localFolder.GetFileAsync(ConnectionString);
+                        await localFolder.GetFileAsync(FileName);
                     
                     DataSet ds = new DataSet() ;
                     ds.ReadXml(s_file.Path) ;
@@ -645,7 +645,7 @@ namespace BO
                             dt.Rows[i].Delete() ;
                             StorageFolder localFolder = ApplicationData.Current.LocalFolder;
                             StorageFile s_file =
-                                await localFolder.GetFileAsync(ConnectionString);
+                                await localFolder.GetFileAsync(FileName);
                             dt.WriteXml(s_file.Path, XmlWriteMode.WriteSchema) ;
                         }
                     }
@@ -695,7 +695,7 @@ namespace BO
                 {
                     StorageFolder localFolder = ApplicationData.Current.LocalFolder;
                     StorageFile s_file =
-                        await localFolder.GetFileAsync(ConnectionString);
+                        await localFolder.GetFileAsync(FileName);
                     DataSet ds = new DataSet() ;
                     ds.ReadXml(s_file.Path) ;
                     return ds.Tables[0] ;
