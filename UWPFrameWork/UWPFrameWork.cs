@@ -72,13 +72,13 @@ namespace UWPFrameWork
         /// Writes the text to file asynchronous.
         /// </summary>
         /// <param name="filename">The filename.</param>
-        /// <param name="mystring">The mystring.</param>
-        public async Task WriteTextToFileAsync(string filename, string mystring)
+        /// <param name="text">The text.</param>
+        public async Task WriteTextToFileAsync(string filename, string text)
         {
             StorageFolder storageFolder = ApplicationData.Current.LocalFolder;
             StorageFile sampleFile = await storageFolder.CreateFileAsync(filename, CreationCollisionOption.ReplaceExisting);
 
-            File.WriteAllText(sampleFile.Path, mystring);
+            File.WriteAllText(sampleFile.Path, text);
         }
 
         /// <summary>
